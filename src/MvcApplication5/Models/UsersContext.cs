@@ -1,6 +1,7 @@
 using System.Data.Entity;
 using System.Web;
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 
 namespace MvcApplication5.Models
@@ -13,6 +14,15 @@ namespace MvcApplication5.Models
         }
 
         public DbSet<UserProfile> UserProfiles { get; set; }
+    }
+
+    [Table("UserProfile")]
+    public class UserProfile
+    {
+        [Key]
+        [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
+        public int UserId { get; set; }
+        public string UserName { get; set; }
     }
 
     public class RegisterExternalLoginModel

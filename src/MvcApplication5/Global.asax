@@ -1,0 +1,1 @@
+<%@ Application Inherits="MvcApplication5.MvcApplication" Language="C#" %>

@@ -1,0 +1,22 @@
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using MvcApplication5.Controllers;
+using MvcApplication5.Models;
+
+namespace MvcApplication5
+{
+    public class MvcApplication : HttpApplication
+    {
+        protected void Application_Start()
+        {
+            RouteTable.Routes.MapRoute("Default", "{controller}/{action}/{id}",
+                new { controller = "Home", action = "Index", id = UrlParameter.Optional });
+
+            DependencyResolver.SetResolver(
+                t => t == typeof(GameController) ? new GameController(new Db())
+                   : t == typeof(AdminController) ? (object)new AdminController(new Db()) : null,
+                t => new object[0]);
+        }
+    }
+}
