@@ -16,7 +16,12 @@ lacks() { if grep -q -- "$2" <<<"$page"; then fail=$((fail + 1)); echo "FAIL: $1
 set -m
 ./run.sh > "$tmp/site.log" 2>&1 &
 site=$!
-stop() { kill -- -$site; sqlite3 $db "DELETE FROM Game_Info WHERE name LIKE '$run%'"; rm -rf "$tmp"; }
+stop() {
+    kill -- -$site
+    sqlite3 $db "DELETE FROM Game_Info WHERE name LIKE '$run%'; DELETE FROM webpages_Membership WHERE UserId IN
+        (SELECT UserId FROM UserProfile WHERE UserName = '$run'); DELETE FROM UserProfile WHERE UserName = '$run'"
+    rm -rf "$tmp"
+}
 trap stop EXIT
 for i in $(seq 180); do curl -sf -o /dev/null "$base/" && break; sleep 1; done
 
@@ -39,6 +44,22 @@ has "play shows the name" "<h1>$run-action</h1>"
 has "play embeds the swf" "<embed src=\"/$run-a.swf\""
 get /Game/ViewImages
 has "images page" "^200"
+
+get /Admin
+has "admin sends a visitor to log in" "^302 .*/Account/Login"
+get /Account/Register -d "userName=$run&password=pw-$run"
+has "register goes to admin" "^302 .*/Admin"
+get /Admin
+has "registered user reaches admin" "^200"
+get /Account/Register -d "userName=$run&password=other"
+has "a taken name is refused" "already taken"
+rm "$jar"
+get /Account/Login -d "userName=$run&password=wrong" -D -
+has "a wrong password is refused" "password is wrong"
+lacks "a wrong password sets no cookie" "ASPXAUTH"
+get "/Account/Login?ReturnUrl=%2fAdmin" -d "userName=$run&password=pw-$run"
+get /Admin
+has "login reaches admin" "^200"
 
 echo "$pass passed, $fail failed"
 [ "$fail" -eq 0 ]
