@@ -1,9 +1,7 @@
-// Post-build step, run by Mono's csharp shell with Mono.Cecil on bin/System.Data.SQLite.EF6.dll (path in $EF6_DLL).
-// System.Data.SQLite.EF6 1.0.115.5 was built against the 1.0 core; on the 2.0.4 core it breaks twice:
-// - it calls SQLiteConnection.ParseConnectionString(string, bool, bool), which now takes a fourth bool
-//   (strict), so every model load throws MissingMethodException: pass false for it;
-// - its INSERT reads back the new row "WHERE last_rows_affected() > 0", a function that only the old
-//   native library defined: SQLite's own changes() gives the same count.
+// Post-build step (Mono's csharp shell with Mono.Cecil) on bin/System.Data.SQLite.EF6.dll, named in $EF6_DLL.
+// That provider (1.0.115.5) was built for the 1.0 core; the 2.0.4 core breaks it twice:
+// - ParseConnectionString(string, bool, bool) took a fourth bool (strict): pass false for it;
+// - its INSERT reads "last_rows_affected()", which only the old native library defined: use changes().
 using Mono.Cecil;
 using Mono.Cecil.Cil;
 
