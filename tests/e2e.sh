@@ -10,17 +10,18 @@ pass=0 fail=0
 
 # get PATH [curl args]: the answer's body, then a last line "<status> <redirect url>"
 get() { page=$(curl -s -m 120 -b "$jar" -c "$jar" -w '\n%{http_code} %{redirect_url}' "$base$1" "${@:2}"); }
-has() { if grep -q -- "$2" <<<"$page"; then pass=$((pass + 1)); else fail=$((fail + 1)); echo "FAIL: $1"; tail -c 3000 <<<"$page"; fi; }
-lacks() { if grep -q -- "$2" <<<"$page"; then fail=$((fail + 1)); echo "FAIL: $1"; else pass=$((pass + 1)); fi; }
+ok() { if "${@:2}"; then pass=$((pass + 1)); else fail=$((fail + 1)); echo "FAIL: $1"; fi; }
+has() { ok "$1" grep -q -- "$2" <<<"$page"; }
+lacks() { ok "$1" test -z "$(grep -- "$2" <<<"$page")"; }
 
 set -m
 ./run.sh > "$tmp/site.log" 2>&1 &
 site=$!
 stop() {
     kill -- -$site
-    sqlite3 $db "DELETE FROM Game_Info WHERE name LIKE '$run%'; DELETE FROM webpages_Membership WHERE UserId IN
-        (SELECT UserId FROM UserProfile WHERE UserName = '$run'); DELETE FROM UserProfile WHERE UserName = '$run'"
-    rm -rf "$tmp"
+    sqlite3 $db "DELETE FROM Game_Info WHERE name LIKE '$run%'; DELETE FROM UserProfile WHERE UserName = '$run';
+        DELETE FROM webpages_Membership WHERE UserId NOT IN (SELECT UserId FROM UserProfile)"
+    rm -rf "$tmp" $run.png $run.swf
 }
 trap stop EXIT
 for i in $(seq 180); do curl -sf -o /dev/null "$base/" && break; sleep 1; done
@@ -60,6 +61,35 @@ lacks "a wrong password sets no cookie" "ASPXAUTH"
 get "/Account/Login?ReturnUrl=%2fAdmin" -d "userName=$run&password=pw-$run"
 get /Admin
 has "login reaches admin" "^200"
+
+echo image > $tmp/$run.png
+echo game > $tmp/$run.swf
+get /Admin/Save -F name=$run-new -F category=Action -F files=@$tmp/$run.png -F files=@$tmp/$run.swf
+has "a game with both files is added" "^200"
+ok "both files are saved" test -f $run.png -a -f $run.swf
+get /Admin/Save -F name=$run-one -F category=Action -F files=@$tmp/$run.png
+has "one file goes back to the form" "^302 .*/Admin/InsertNewGame"
+id=$(sqlite3 $db "SELECT Id FROM Game_Info WHERE name = '$run-new'")
+get /Admin/ViewAllGames
+has "all games lists the added game" "DeleteGame?id=$id"
+lacks "one file adds no game" "$run-one"
+get "/Game/ViewGames?category=1"
+has "Action lists the added game" "$run-new"
+get "/Admin/SearchResult?SearchVal=Action"
+has "search finds the game" "\"name\":\"$run-new\""
+has "search counts the games" "\"count\":$(grep -o '"Id":' <<<"$page" | wc -l)}"
+get /Admin/InsertNewGame
+has "add form" 'name="files"'
+get "/Admin/UpdateGame?id=$id"
+has "edit form" "value=\"$run-new\""
+get /Admin/searchGame
+has "search form" "SearchResult"
+get /Admin/UpdateConfirm -d "Id=$id&name=$run-edit&category=Sport"
+get "/Game/ViewGames?category=2"
+has "edit moves the game to Sport under its new name" "$run-edit"
+get "/Admin/DeleteGame?id=$id"
+get /Admin/ViewAllGames
+lacks "delete removes the game" "$run-edit"
 
 echo "$pass passed, $fail failed"
 [ "$fail" -eq 0 ]
