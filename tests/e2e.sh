@@ -24,7 +24,7 @@ stop() {
     rm -rf "$tmp" $run.png $run.swf
 }
 trap stop EXIT
-for i in $(seq 180); do curl -sf -o /dev/null "$base/" && break; sleep 1; done
+for i in $(seq 300); do curl -sf -o /dev/null "$base/" && break; sleep 1; done
 
 get /
 has "home page welcomes" "Welcome to flash games.com"
