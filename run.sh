@@ -4,7 +4,7 @@ set -e
 cd "$(dirname "$0")"
 site=$PWD/src/MvcApplication5
 dotnet build "$site" -v q -nologo
-for f in "$site"/App_Data/*.sql; do [ -f "$f" ] && sqlite3 "$site/App_Data/Database1.sqlite" < "$f"; done
+sqlite3 "$site/App_Data/Database1.sqlite" < "$site/App_Data/schema.sql"
 mkdir -p .run
 trap 'kill $(jobs -p) 2>/dev/null' EXIT
 trap exit INT TERM
