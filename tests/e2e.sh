@@ -91,5 +91,6 @@ get "/Admin/DeleteGame?id=$id"
 get /Admin/ViewAllGames
 lacks "delete removes the game" "$run-edit"
 
+[ "$fail" -eq 0 ] || tail -n 20 "$tmp/site.log"
 echo "$pass passed, $fail failed"
 [ "$fail" -eq 0 ]
