@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Builds the site and serves it on http://127.0.0.1:8080/ (nginx -> fastcgi-mono-server4) until stopped.
+# Builds the site and serves it on http://127.0.0.1:8080/ until stopped.
 set -e
 cd "$(dirname "$0")"
 site=$PWD/src/MvcApplication5

@@ -1,7 +1,6 @@
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
-using MvcApplication5.Controllers;
 using MvcApplication5.Models;
 
 namespace MvcApplication5
@@ -14,8 +13,7 @@ namespace MvcApplication5
                 new { controller = "Home", action = "Index", id = UrlParameter.Optional });
 
             DependencyResolver.SetResolver(
-                t => t == typeof(GameController) ? new GameController(new Db())
-                   : t == typeof(AdminController) ? (object)new AdminController(new Db()) : null,
+                t => t.GetConstructor(new[] { typeof(InterfaceDataBase) })?.Invoke(new object[] { new Db() }),
                 t => new object[0]);
         }
     }

@@ -1,7 +1,5 @@
-// Post-build step (Mono's csharp shell with Mono.Cecil) on bin/System.Data.SQLite.EF6.dll, named in $EF6_DLL.
-// That provider (1.0.115.5) was built for the 1.0 core; the 2.0.4 core breaks it twice:
-// - ParseConnectionString(string, bool, bool) took a fourth bool (strict): pass false for it;
-// - its INSERT reads "last_rows_affected()", which only the old native library defined: use changes().
+// Post-build step on $EF6_DLL (System.Data.SQLite.EF6 1.0.115.5) for the 2.0.4 core: pass the fourth bool
+// that ParseConnectionString gained, and use changes() for last_rows_affected(), which libsqlite3 lacks.
 using Mono.Cecil;
 using Mono.Cecil.Cil;
 

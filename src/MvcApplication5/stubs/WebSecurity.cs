@@ -1,5 +1,4 @@
-// Stand-in for WebMatrix.WebData.WebSecurity (SimpleMembership), which no package registry serves:
-// the members this site calls, on the database of the named connection string.
+// Stand-in for WebMatrix.WebData.WebSecurity, which no package registry serves: the members this site calls.
 using System.Configuration;
 using System.Data.Common;
 using System.Web.Configuration;
