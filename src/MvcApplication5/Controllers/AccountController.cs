@@ -8,17 +8,12 @@ namespace MvcApplication5.Controllers
     [InitializeSimpleMembership]
     public class AccountController : Controller
     {
-        //
-        // GET: /Account/Login
-        [HttpGet]
         public ActionResult Login()
         {
             return View();
         }
 
-        //
-        // POST: /Account/Login
-        [HttpPost]
+        [HttpPost, ValidateAntiForgeryToken]
         public ActionResult Login(string userName, string password, string returnUrl)
         {
             if (WebSecurity.Login(userName, password))
@@ -29,17 +24,12 @@ namespace MvcApplication5.Controllers
             return View();
         }
 
-        //
-        // GET: /Account/Register
-        [HttpGet]
         public ActionResult Register()
         {
             return View();
         }
 
-        //
-        // POST: /Account/Register
-        [HttpPost]
+        [HttpPost, ValidateAntiForgeryToken]
         public ActionResult Register(string userName, string password)
         {
             try

@@ -62,7 +62,7 @@ namespace MvcApplication5.Controllers
 
         //
         // POST: /Admin/Save
-        [HttpPost]
+        [HttpPost, ValidateAntiForgeryToken]
         public ActionResult Save(Game_Info obj, IEnumerable<HttpPostedFileBase> files)
         {
             try
@@ -83,7 +83,8 @@ namespace MvcApplication5.Controllers
         }
 
         //
-        // GET: /Admin/DeleteGame?id=
+        // POST: /Admin/DeleteGame?id=
+        [HttpPost, ValidateAntiForgeryToken]
         public ActionResult DeleteGame(int id)
         {
             db.DeleteGame(id);
@@ -92,6 +93,7 @@ namespace MvcApplication5.Controllers
 
         //
         // /Admin/UpdateConfirm
+        [HttpPost, ValidateAntiForgeryToken]
         public ActionResult UpdateConfirm(Game_Info game_Info)
         {
             db.UpdateGame(game_Info);

@@ -97,19 +97,21 @@ namespace MvcApplication5.Models
             {
                 if (file.ContentLength > 0)
                 {
-                    var file_name = Path.GetFileName(file.FileName);
-                    var path = Path.Combine(Environment.CurrentDirectory, file_name);
+                    var file_name = Guid.NewGuid() + Path.GetExtension(file.FileName).ToLower();
+                    if (!(flag == 0 ? new[] { ".png", ".jpg", ".jpeg", ".gif" } : new[] { ".swf" }).Contains(Path.GetExtension(file_name)))
+                        throw new HttpException(415, "Not an image or .swf: " + file.FileName);
+                    var path = c.Server.MapPath("~/Uploads/" + file_name);
 
                     file.SaveAs(path);
 
                     if (flag == 0)
                     {
-                        obj.src_img = path.ToString();
+                        obj.src_img = "/Uploads/" + file_name;
                         flag++;
                     }
                     else
                     {
-                        obj.src_swf = path.ToString();
+                        obj.src_swf = "/Uploads/" + file_name;
                     }
 
                 }
