@@ -99,7 +99,7 @@ namespace MvcApplication5.Models
                 {
                     var file_name = Guid.NewGuid() + Path.GetExtension(file.FileName).ToLower();
                     if (!(flag == 0 ? new[] { ".png", ".jpg", ".jpeg", ".gif" } : new[] { ".swf" }).Contains(Path.GetExtension(file_name)))
-                        throw new HttpException(415, "Not an image or .swf: " + file.FileName);
+                        throw new HttpException(415, "Wrong file type: " + file.FileName);
                     var path = c.Server.MapPath("~/Uploads/" + file_name);
 
                     file.SaveAs(path);
