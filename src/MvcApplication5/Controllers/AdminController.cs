@@ -67,16 +67,16 @@ namespace MvcApplication5.Controllers
         {
             try
             {
-                int Length1 = files.ElementAt(1).ContentLength;
+                _ = files.ElementAt(1).ContentLength;
             }
             //wrong input for the files
-            catch (Exception e)
+            catch (Exception)
             {
                 ViewBag.error = "Error submitting form";
                 return RedirectToAction("InsertNewGame");
             }
 
-            // compination of both files 
+            // combination of both files 
             db.InsertGame(obj, files, this);
 
             return View();
