@@ -17,9 +17,7 @@ namespace MvcApplication5.Controllers
         // GET: Game/ViewGames?category=
         public ActionResult ViewGames(int category)
         {
-            List<Game_Info> query = new List<Game_Info>();
-
-            query = db.ViewGames(category);            
+            List<Game_Info> query = db.ViewGames(category);
 
             return View(query);
         }

@@ -16,8 +16,6 @@ namespace MvcApplication5.Models
 
         public List<Game_Info> ViewGames(int category)
         {
-            List<Game_Info> games = new List<Game_Info>();
-
             if (category == 1) // action 
             {
                 var q = db.Game_Info.Where(y => y.category.Equals("Action"));
@@ -38,7 +36,7 @@ namespace MvcApplication5.Models
                 return q.ToList();
             }
 
-            return games.ToList();
+            return new List<Game_Info>();
         }
 
         public Game_Info SelectGame(int id)
@@ -123,9 +121,7 @@ namespace MvcApplication5.Models
 
         public List<Game_Info> ViewAllGames()
         {
-            List<Game_Info> games = new List<Game_Info>();
-            games = db.Game_Info.ToList();
-            return games;
+            return db.Game_Info.ToList();
         }
     }
 
