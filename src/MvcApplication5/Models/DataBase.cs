@@ -95,21 +95,22 @@ namespace MvcApplication5.Models
             {
                 if (file.ContentLength > 0)
                 {
-                    var file_name = Guid.NewGuid() + Path.GetExtension(file.FileName).ToLower();
-                    if (!(flag == 0 ? new[] { ".png", ".jpg", ".jpeg", ".gif" } : new[] { ".swf" }).Contains(Path.GetExtension(file_name)))
+                    var extension = Path.GetExtension(file.FileName).ToLower();
+                    if (!(flag == 0 ? new[] { ".png", ".jpg", ".jpeg", ".gif" } : new[] { ".swf" }).Contains(extension))
                         throw new HttpException(415, "Wrong file type: " + file.FileName);
-                    var path = c.Server.MapPath("~/Uploads/" + file_name);
+                    var url = "/Uploads/" + Guid.NewGuid() + extension;
+                    var path = c.Server.MapPath("~" + url);
 
                     file.SaveAs(path);
 
                     if (flag == 0)
                     {
-                        obj.src_img = "/Uploads/" + file_name;
+                        obj.src_img = url;
                         flag++;
                     }
                     else
                     {
-                        obj.src_swf = "/Uploads/" + file_name;
+                        obj.src_swf = url;
                     }
 
                 }
